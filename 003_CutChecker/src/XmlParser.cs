@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Xml.Linq;
+
+public class XmlParser
+{
+    public List<Instrument> Instruments { get; private set; }
+
+    public XmlParser(XDocument xDoc)
+    {
+        Instruments = new List<Instrument>();
+        
+        // Each child of the root becomes one instrument; a missing "id", "x", "y" or "z" attribute
+        // throws.
+        foreach(XElement el in xDoc.Root.Elements())
+        {
+
+            string instrumentName = el.Attribute("id").Value;
+			// The id is the display name when there is no "name" attribute.
+			string instumentInfo = instrumentName;
+
+			if( el.Attribute( "name" ) != null )
+			{
+				instumentInfo = el.Attribute("name").Value;
+			}
+			XElement ru_info = el.Element("ruInfo");
+			string rusInfoValue = string.Empty;
+
+			if ( ru_info != null)
+			{
+				rusInfoValue = ru_info.Value;
+			}
+
+			float positionX = 0f;
+			// float.Parse uses the current culture, so the decimal separator in the XML has to
+			// match it.
+			if ( float.Parse( el.Attribute( "x" ).Value) != 0)
+			{
+				positionX = float.Parse ( el.Attribute ( "x" ).Value );
+			}
+			float positionY = 0f;
+			if ( float.Parse( el.Attribute( "y" ).Value) != 0)
+			{
+				positionY = float.Parse ( el.Attribute( "y" ).Value );
+			}
+			float positionZ = 0f;
+			if ( float.Parse( el.Attribute( "z" ).Value) != 0)
+			{
+				positionZ = float.Parse ( el.Attribute( "z" ).Value  );
+			}
+			
+			var instrument = new Instrument(instrumentName, new MutliLangText().AddString(LanguageType.Russian, instumentInfo), new MutliLangText().AddString(LanguageType.Russian, rusInfoValue),
+				positionX, positionY, positionZ);
+			// Instruments are added to DataManager.ListInstruments, and the Instruments property
+			// stays empty.
+			DataManager.ListInstruments.Add(instrument);
+		}
+	}
+}
