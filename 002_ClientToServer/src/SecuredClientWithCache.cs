@@ -47,7 +47,7 @@ namespace ClientToServer
             {
                 // An unavailable package completes at once with a null stream. No cache or request
                 // state is touched.
-                LoadPackageRequestCompleted(ResponseStatus.StatementTerminated, null);
+                LoadPackageRequestCompleted(ResponseStatus.PackageNotAvailable, null);
                 return;
             }
 
@@ -129,10 +129,10 @@ namespace ClientToServer
             {
                 throw new Exception("!!!!!");
             }
-            // Only Get responses are finished here. Other methods fall back to the base class.
+            // Only LoadPackage responses are finished here. Other methods fall back to the base class.
             switch (_currentMethod)
             {
-                case Method.Get:
+                case Method.LoadPackage:
                     _haveRequestInProgress = false;
                     EndLoadPackage(responseStatusCode, responseStream);
                     break;
@@ -145,7 +145,7 @@ namespace ClientToServer
 
         protected override void EndLoadPackage(ResponseStatusCode responseStatusCode, Stream packageData)
         {
-            if (responseStatusCode == ResponseStatusCode.Ok || packageData != null)
+            if (responseStatusCode == ResponseStatusCode.Ok && packageData != null)
             {
                 var folderName = Path.GetDirectoryName(_encryptFilePath);
                 if (!Directory.Exists(folderName))
@@ -164,7 +164,7 @@ namespace ClientToServer
             }
             else
             {
-                const ResponseStatus errorCode = ResponseStatus.NotFound;
+                const ResponseStatus errorCode = ResponseStatus.HttpFail;
                 Stream stream = null;
                 _packageKey = null;
                 LoadPackageRequestCompleted(errorCode, stream);
@@ -182,7 +182,7 @@ namespace ClientToServer
             // The decrypted stream wraps the open file. The pair is kept so ReleaseRequest can
             // close the file once the caller is done.
             _seizedStreams.Add(decryptStream, fileStream);
-            const ResponseStatus errorCode = ResponseStatus.Ok;
+            const ResponseStatus errorCode = ResponseStatus.Success;
             // The key is cleared before the event is raised, so a handler may start the next load.
             _packageKey = null;
             LoadPackageRequestCompleted(errorCode, decryptStream);

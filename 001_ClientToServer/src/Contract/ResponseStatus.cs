@@ -36,6 +36,8 @@ namespace ClientToServer.Contract
 		WrongLoginOrPassword = 100001,
 		NoProductId = 200001,
 		PackageNotAvailable = 300001,
+		NotSuccess = 800001,
+		SessionAlreadyActive = 800002,
 		UnacceptablePlatformType = 800003,
 		UnregisteredUserIdOrDeviceId = 800004,
 		NoAuthorized = 800006,
