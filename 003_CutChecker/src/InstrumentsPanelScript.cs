@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleSpriteAnimator;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using ClientToServerWithCache;
 
 /// <summary>
 /// Category content panel. Child 0 must be the list without pictures and child 1 the list with

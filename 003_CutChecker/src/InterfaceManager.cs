@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleSpriteAnimator;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

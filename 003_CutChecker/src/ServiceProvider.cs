@@ -55,6 +55,8 @@ internal class ServiceProvider : IDisposable
 
         _client.RequestCompleted += OnRequestCompleted;
         _client.GetProfileCompleted += OnGetProfileCompleted;
+        WrongLoginOrPassword += OnWrongLoginOrPassword;
+        ResumeSessionFailed += OnSessionFailed;
     }
     #endregion Constructors
 
@@ -134,12 +136,12 @@ internal class ServiceProvider : IDisposable
     }
 
     /// <summary>
-    /// This is the single completion callback for all client methods. NotFound and Timeout are
+    /// This is the single completion callback for all client methods. HttpFail and RequestTimeout are
     /// turned into ConnectionProblem before the method is dispatched.
     /// </summary>
     void OnRequestCompleted(ResponseStatus responseStatus, Method methodName)
     {
-        if (responseStatus == ResponseStatus.NotFound || responseStatus == ResponseStatus.Timeout)
+        if (responseStatus == ResponseStatus.HttpFail || responseStatus == ResponseStatus.RequestTimeout)
         {
             if (ConnectionProblem != null)
             {
@@ -164,7 +166,6 @@ internal class ServiceProvider : IDisposable
                 break;
 
             case Method.TryTakeSession:
-            case Method.TryTakeSession_SMU:
                 EndTryTakeSession(responseStatus);
                 break;
 
@@ -187,7 +188,6 @@ internal class ServiceProvider : IDisposable
 
             // Package methods are handled by PackageServiceProvider. If they reach this handler,
             // it throws.
-            case Method.IsAlive:
             case Method.GetPackages:
             case Method.LoadPackage:
                 throw new Exception();
@@ -203,7 +203,7 @@ internal class ServiceProvider : IDisposable
     {
         switch (responseStatus)
         {
-            case ResponseStatus.OK:
+            case ResponseStatus.Success:
                 if (AuthorizationSuccess != null)
                 {
                     AuthorizationSuccess(profile);
@@ -226,7 +226,7 @@ internal class ServiceProvider : IDisposable
     {
         switch (responseStatus)
         {
-            case ResponseStatus.OK:
+            case ResponseStatus.Success:
 
                 if (AuthorizationManager.Instance.RememberMe.isOn)
                 {
@@ -261,7 +261,7 @@ internal class ServiceProvider : IDisposable
         {
             // The interface reset and the switch to the login screen only happen if something
             // subscribes to LoggedOut.
-            case ResponseStatus.OK:
+            case ResponseStatus.Success:
                 if (LoggedOut != null)
                 {
                     LoggedOut();
@@ -287,7 +287,7 @@ internal class ServiceProvider : IDisposable
 
         switch (responseStatus)
         {
-            case ResponseStatus.OK:
+            case ResponseStatus.Success:
                 isActive = true;
                 break;
 
@@ -323,7 +323,7 @@ internal class ServiceProvider : IDisposable
 
         switch (responseStatus)
         {
-            case ResponseStatus.OK:
+            case ResponseStatus.Success:
                 isSuccessfully = true;
                 break;
 
@@ -361,7 +361,7 @@ internal class ServiceProvider : IDisposable
     {
         switch (responseStatus)
         {
-            case ResponseStatus.OK:
+            case ResponseStatus.Success:
                 if (SessionRegistered != null)
                 {
                     SessionRegistered();
@@ -385,7 +385,7 @@ internal class ServiceProvider : IDisposable
     {
         switch (responseStatus)
         {
-            case ResponseStatus.OK:
+            case ResponseStatus.Success:
                 _client.BeginGetProfile();
                 break;
 

@@ -79,9 +79,7 @@ public class ViewManager : MonoBehaviour
             view.SetDefaultRotation();
         }
 
-        // Random.Range with int arguments excludes the upper bound, so with Count - 1 as the bound
-        // the last view is never picked at startup.
-        SetCurrentInstrument(DataManager.ModelToView.Values.ElementAt(Random.Range(0, DataManager.ModelToView.Values.Count - 1)));
+        SetCurrentInstrument(DataManager.ModelToView.Values.ElementAt(Random.Range(0, DataManager.ModelToView.Values.Count)));
     }
 
     public void SetScrollForCurrentInstrument(float _scrollWheel)

@@ -82,14 +82,14 @@ namespace CutChecker.Core
 
         /// <summary>
         /// Runs when the package list arrives. On OK it chooses the image and models packages for
-        /// the current platform and starts loading the images. NotFound and Timeout raise
+        /// the current platform and starts loading the images. HttpFail and RequestTimeout raise
         /// ConnectionProblem, and any other status throws.
         /// </summary>
         private void OnGetPackagesRequestCompleted(ResponseStatus responseStatus, List<Package> packages)
         {
             switch (responseStatus)
             {
-                case ResponseStatus.OK:
+                case ResponseStatus.Success:
                     
                     if (packages != null)
                     {
@@ -122,8 +122,8 @@ namespace CutChecker.Core
                     }
                     break;
 
-                case ResponseStatus.NotFound:
-                case ResponseStatus.Timeout:
+                case ResponseStatus.HttpFail:
+                case ResponseStatus.RequestTimeout:
                     if (ConnectionProblem != null)
                     {
                         ConnectionProblem();
@@ -144,7 +144,7 @@ namespace CutChecker.Core
         {
             switch (responseStatus)
             {
-                case ResponseStatus.OK:
+                case ResponseStatus.Success:
                     // With no PackageLoaded subscriber, the stream is not handed on and the models
                     // load is never started.
                     if (PackageLoaded != null)
@@ -162,7 +162,7 @@ namespace CutChecker.Core
 
                 // An unavailable package raises both InitializationFailed and
                 // RequestedPackageNotAvailable, in that order.
-                case ResponseStatus.PackageIsNotAvailable:
+                case ResponseStatus.PackageNotAvailable:
 
                     if (InitializationFailed != null)
                     {
@@ -175,8 +175,8 @@ namespace CutChecker.Core
                     }
                     return;
 
-                case ResponseStatus.NotFound:
-                case ResponseStatus.Timeout:
+                case ResponseStatus.HttpFail:
+                case ResponseStatus.RequestTimeout:
                     if (ConnectionProblem != null)
                     {
                         ConnectionProblem();
