@@ -112,7 +112,9 @@ namespace CutCheckerHost
                         slider.value = Number(words[2]);
                         break;
                     case "gui":
+                        // One frame for the click, one more for the GUI it leaves.
                         GUI.Click(Number(words[1]), Number(words[2]));
+                        Player.Frame();
                         break;
                     case "frames":
                         for (int i = 1; i < int.Parse(words[1]); i++)
