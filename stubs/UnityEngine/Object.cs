@@ -319,11 +319,6 @@ namespace UnityEngine
 			get { return parentTransform; }
 		}
 
-		public int childCount
-		{
-			get { return children.Count; }
-		}
-
 		public Transform GetChild(int index)
 		{
 			return children[index];
