@@ -20,11 +20,9 @@ namespace UnityEngine
 
 	public enum LogType
 	{
-		Error,
-		Assert,
-		Warning,
-		Log,
-		Exception
+		Error = 0,
+		Log = 3,
+		Exception = 4
 	}
 
 	public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -271,11 +269,6 @@ namespace UnityEngine
 			this.x = x;
 			this.y = y;
 		}
-
-		public override string ToString()
-		{
-			return FormattableString.Invariant($"({x:F1}, {y:F1})");
-		}
 	}
 
 	public struct Vector3
@@ -358,11 +351,6 @@ namespace UnityEngine
 		}
 
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
-
-		public override string ToString()
-		{
-			return FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
-		}
 	}
 
 	public struct Rect

@@ -75,7 +75,7 @@ namespace UnityEngine
 		/// <summary>
 		/// True while a coroutine waits for a web request or the end of a frame.
 		/// </summary>
-		public static bool Waiting
+		private static bool Waiting
 		{
 			get { return coroutines.Any(c => c.current is AsyncOperation || c.current is WaitForEndOfFrame); }
 		}

@@ -122,11 +122,6 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
-
-		public override string ToString()
-		{
-			return "Image sprite=" + (sprite == null ? "none" : sprite.name) + " color=" + color;
-		}
 	}
 
 	public class Text : Graphic
