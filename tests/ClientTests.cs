@@ -150,6 +150,23 @@ namespace CutChecker.Tests
 			Assert.Equal("LoadPackage PackageNotAvailable ", call(() => client.BeginLoadPackage(models)));
 			images.id = "../outside";
 			Assert.Throws<ArgumentException>(() => client.BeginLoadPackage(images));
+			var relativeCache = new SecuredClientWithCache(new ConnectionSettings { Host = "portal.example", UrlPath = "/" }, new HttpClientProxy(), "cache");
+			Assert.Throws<ArgumentException>(() => relativeCache.BeginLoadPackage(images));
+		}
+
+		[Fact]
+		public void PackageRefusedWhileAnotherRequestIsInProgressLoadsOnceThatEnds()
+		{
+			IClient client;
+			var call = SignedIn(out client);
+			call(client.BeginGetPackages);
+			var images = packages.Single(p => p.id == "windows_Images");
+			Assert.Equal("GetProfile Success Иванов", call(() =>
+			{
+				client.BeginGetProfile();
+				Assert.Throws<InvalidOperationException>(() => client.BeginLoadPackage(images));
+			}));
+			Assert.Equal("LoadPackage Success windows_images", call(() => client.BeginLoadPackage(images)));
 		}
 
 		[Fact]

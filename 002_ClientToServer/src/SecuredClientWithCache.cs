@@ -37,8 +37,8 @@ namespace ClientToServer
             {
                 throw new ArgumentException("Package Id is wrong.", "package");
             }
-            // A non-null _packageKey marks a load in progress. It is cleared only when the
-            // completion event is raised, so a second call before then is rejected.
+            // A non-null _packageKey marks a load in progress. It is cleared when the completion
+            // event is raised or the load is refused, so a second call before then is rejected.
             if (_packageKey != null)
             {
                 throw new InvalidOperationException("Не возможно произвести еще один запрос, пока не выполнен текущий.");
@@ -92,6 +92,7 @@ namespace ClientToServer
             {
                 if (_haveRequestInProgress)
                 {
+                    _packageKey = null;
                     throw new InvalidOperationException("Не возможно произвести еще один запрос, пока не выполнен текущий.");
                 }
                 _packageKey = package.key;
@@ -198,7 +199,7 @@ namespace ClientToServer
             var basePrefix = baseFolder.EndsWith(Path.DirectorySeparatorChar.ToString())
                 ? baseFolder
                 : baseFolder + Path.DirectorySeparatorChar;
-            var fullPath = Path.GetFullPath(Path.Combine(baseFolder, filePath));
+            var fullPath = Path.GetFullPath(filePath);
             return fullPath.StartsWith(basePrefix, StringComparison.OrdinalIgnoreCase);
         }
 
