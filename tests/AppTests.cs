@@ -247,6 +247,7 @@ namespace CutChecker.Tests
 			SignIn();
 			PickInstrument("Cutting", "scalpel");
 			var start = Model.localRotation;
+			Assert.Equal("(-0.854, -0.331, -0.108, 0.386)", start.ToString());
 			var slider = SceneBuilder.Find(Viewer + "Zoom/Slider").GetComponent<Slider>();
 			Assert.Equal(0.5f, slider.value, 3);
 			Do("pointer " + Viewer + "ClickableArea enter", "wheel 100");
@@ -351,10 +352,36 @@ namespace CutChecker.Tests
 		}
 
 		[Fact]
-		public void XmlParserAddsAnInstrumentPerElementNamedByItsIdWhenItHasNoName()
+		public void DownloadsHandEachFileToItsOwnHandlerAndOneWithNoResponseStillAnswers()
 		{
-			new XmlParser(System.Xml.Linq.XDocument.Parse("<c><i id=\"a\" x=\"1\" y=\"5\" z=\"2\"/><i id=\"b\" name=\"Бета\" x=\"0\" y=\"0\" z=\"3\"><ruInfo>Описание</ruInfo></i></c>"));
-			Assert.Equal(new[] { "a a  5", "b Бета Описание 3" }, DataManager.ListInstruments.Select(i =>
+			var proxy = new HttpWebRequestProxy();
+			var answers = new System.Collections.Generic.Dictionary<ClientToServer.RequestHandler, string>();
+			proxy.ResponseReseived += (handler, status, stream) => answers[handler] = (int)status + " " + stream.Length;
+			var urls = new[] { portal.Url + "/packages/windows_Images.pak", portal.Url + "/packages/windows_Models.pak" };
+			var handlers = urls.Select(url => proxy.Download(new Uri(url))).ToArray();
+			Player.RunUntilIdle();
+			Assert.Equal(urls.Select(url => "200 " + new System.Net.Http.HttpClient().GetByteArrayAsync(url).Result.Length), handlers.Select(h => answers[h]));
+
+			System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:9");
+			var failed = proxy.Download(new Uri(urls[0]));
+			Player.RunUntilIdle();
+			Assert.Equal("0 0", answers[failed]);
+		}
+
+		[Fact]
+		public void XmlParserAddsAnInstrumentPerElementNamedByItsIdWhenItHasNoNameAndReadsDotDecimalsInAnyCulture()
+		{
+			var machineCulture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+			try
+			{
+				new XmlParser(System.Xml.Linq.XDocument.Parse("<c><i id=\"a\" x=\"1\" y=\"5.5\" z=\"2\"/><i id=\"b\" name=\"Бета\" x=\"0\" y=\"0\" z=\"3\"><ruInfo>Описание</ruInfo></i></c>"));
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = machineCulture;
+			}
+			Assert.Equal(new[] { "a a  5.5", "b Бета Описание 3" }, DataManager.ListInstruments.Select(i =>
 				i.Id + " " + i.Name.GetString(LanguageType.Russian) + " " + i.Info.GetString(LanguageType.Russian) + " " + i.MaxDimension));
 		}
 

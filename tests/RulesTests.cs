@@ -46,7 +46,7 @@ namespace CutChecker.Tests
 		}
 
 		[Fact]
-		public void StreamHelperCopiesAllInChunksButOnlyOneReadUpToItsBuffer()
+		public void StreamHelperCopiesAllOrTheAskedLengthWhateverEachReadReturns()
 		{
 			var helper = new StreamHelper(4);
 			var whole = new MemoryStream();
@@ -54,8 +54,8 @@ namespace CutChecker.Tests
 			Assert.Equal(Enumerable.Range(0, 10).Select(i => (byte)i), whole.ToArray());
 
 			var part = new MemoryStream();
-			Assert.Equal(3, helper.CopyFromStreamToStream(new TrickleStream(), part, 4));
-			Assert.Equal(new byte[] { 0, 1, 2 }, part.ToArray());
+			Assert.Equal(4, helper.CopyFromStreamToStream(new TrickleStream(), part, 4));
+			Assert.Equal(new byte[] { 0, 1, 2, 3 }, part.ToArray());
 			Assert.Throws<ArgumentOutOfRangeException>(() => new StreamHelper(0));
 		}
 

@@ -171,9 +171,7 @@ public static class DataManager
     {
         foreach (TextAsset category in bundle.LoadAllAssets<TextAsset>())
         {
-            int first = ListInstruments.Count;
-            new XmlParser(XDocument.Parse(category.text));
-            List<Instrument> group = ListInstruments.GetRange(first, ListInstruments.Count - first);
+            List<Instrument> group = new XmlParser(XDocument.Parse(category.text)).Instruments;
             NameGroups[category.name] = group;
 
             UIDynamicCreator.Instance.CreatePanel(category.name);

@@ -17,6 +17,11 @@ public class DebugWriter : MonoBehaviour
         Application.logMessageReceived += Log;
     }
 
+    void OnDisable()
+    {
+        Application.logMessageReceived -= Log;
+    }
+
     private void Log(string logStr, string stackTrace, LogType type)
     {
         output = logStr;

@@ -10,7 +10,7 @@ public class InstrumentView : MonoBehaviour
     private float distance;
     private float ratio;
 
-    private readonly Quaternion StartVector3 = new Quaternion(313f, 186f, 135f, 0);
+    private readonly Quaternion StartVector3 = Quaternion.Euler(313f, 186f, 135f);
 
     public int NumberInGroup = -1;
 

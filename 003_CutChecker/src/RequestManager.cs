@@ -86,20 +86,22 @@ public class RequestManager : MonoBehaviour
     public void Download(string uri, RequestHandler requestHandler)
     {
         fileUri = uri;
-        StartCoroutine(DownloadAsync(requestHandler));
+        StartCoroutine(DownloadAsync(uri, requestHandler));
     }
 
-    private IEnumerator DownloadAsync(RequestHandler handler)
+    private IEnumerator DownloadAsync(string fileUri, RequestHandler handler)
     {
-        // A HEAD request is sent first, but its result is never read.
+        // A HEAD request is sent first for the file's length; without one it stays at int.MaxValue.
+        long length = int.MaxValue;
         using (var uwr = UnityWebRequest.Head(fileUri))
         {
             yield return uwr.SendWebRequest();
+            long headLength;
+            if (uwr.responseCode == 200 && long.TryParse(uwr.GetResponseHeader("Content-Length"), out headLength) && headLength > 0)
+            {
+                length = headLength;
+            }
         }
-
-        // Because length stays at int.MaxValue, progress stays near zero. For example, 10 MB
-        // downloaded gives about 0.0049 of 99.
-        int length = int.MaxValue;
 
         float currentLength = 0;
         float progress = 0f;
@@ -114,17 +116,17 @@ public class RequestManager : MonoBehaviour
 
             progress = (float)request.downloadedBytes / length;
 
-            // The bar is scaled to at most 99.
-            LoadBarManager.Instance.SetProgress(progress * 99f);
+            LoadBarManager.Instance.SetProgress(progress);
             count++;
 
             yield return new WaitForEndOfFrame();
         }
 
-        // After a network error the handler is never called, so the caller gets no completion.
+        // After a network error the handler gets the response code and an empty stream.
         if (request.isNetworkError)
         {
             Debug.LogFormat("Download error: {0}", request.error);
+            httpWebRequestProxy.SetHandler(handler, (ResponseStatusCode)request.responseCode, Stream.Null);
         }
         else
         {
@@ -134,8 +136,7 @@ public class RequestManager : MonoBehaviour
             getStream.Seek(0, SeekOrigin.Begin);
 
             httpWebRequestProxy.SetHandler(handler, status, getStream);
-
-            request.Dispose();
         }
+        request.Dispose();
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 
 public class XmlParser
@@ -31,27 +32,26 @@ public class XmlParser
 			}
 
 			float positionX = 0f;
-			// float.Parse uses the current culture, so the decimal separator in the XML has to
-			// match it.
-			if ( float.Parse( el.Attribute( "x" ).Value) != 0)
+			// The XML writes numbers with a dot, whatever the machine's culture.
+			if ( float.Parse( el.Attribute( "x" ).Value, CultureInfo.InvariantCulture) != 0)
 			{
-				positionX = float.Parse ( el.Attribute ( "x" ).Value );
+				positionX = float.Parse ( el.Attribute ( "x" ).Value, CultureInfo.InvariantCulture );
 			}
 			float positionY = 0f;
-			if ( float.Parse( el.Attribute( "y" ).Value) != 0)
+			if ( float.Parse( el.Attribute( "y" ).Value, CultureInfo.InvariantCulture) != 0)
 			{
-				positionY = float.Parse ( el.Attribute( "y" ).Value );
+				positionY = float.Parse ( el.Attribute( "y" ).Value, CultureInfo.InvariantCulture );
 			}
 			float positionZ = 0f;
-			if ( float.Parse( el.Attribute( "z" ).Value) != 0)
+			if ( float.Parse( el.Attribute( "z" ).Value, CultureInfo.InvariantCulture) != 0)
 			{
-				positionZ = float.Parse ( el.Attribute( "z" ).Value  );
+				positionZ = float.Parse ( el.Attribute( "z" ).Value, CultureInfo.InvariantCulture  );
 			}
 			
 			var instrument = new Instrument(instrumentName, new MutliLangText().AddString(LanguageType.Russian, instumentInfo), new MutliLangText().AddString(LanguageType.Russian, rusInfoValue),
 				positionX, positionY, positionZ);
-			// Instruments are added to DataManager.ListInstruments, and the Instruments property
-			// stays empty.
+			// Instruments are added to this parse's list and to DataManager.ListInstruments.
+			Instruments.Add(instrument);
 			DataManager.ListInstruments.Add(instrument);
 		}
 	}

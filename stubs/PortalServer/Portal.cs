@@ -58,14 +58,17 @@ namespace PortalServer
 				Console.WriteLine("paid " + login);
 				return Results.Ok();
 			});
-			app.MapGet("/packages/{file}", (string file) =>
+			app.MapMethods("/packages/{file}", new[] { HttpMethods.Get, HttpMethods.Head }, (string file, HttpContext context) =>
 			{
 				var bundle = portal.bundles.FirstOrDefault(b => b.Id + ".pak" == file);
 				if (bundle == null)
 				{
 					return Results.NotFound();
 				}
-				Console.WriteLine("served " + file);
+				if (HttpMethods.IsGet(context.Request.Method))
+				{
+					Console.WriteLine("served " + file);
+				}
 				return Results.Bytes(bundle.Body, "application/octet-stream");
 			});
 			app.MapPost("/{**path}", async (HttpContext context) =>

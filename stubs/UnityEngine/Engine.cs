@@ -313,6 +313,14 @@ namespace UnityEngine
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
 		}
 
+		/// <summary>
+		/// z degrees around the z axis, then x around the x axis, then y around the y axis.
+		/// </summary>
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			return AngleAxis(y, new Vector3(0, 1, 0)) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, new Vector3(0, 0, 1));
+		}
+
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Networking, real HTTP through HttpClient (http_proxy applies).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -23,6 +24,7 @@ namespace UnityEngine.Networking
 		private readonly string url;
 		private readonly byte[] body;
 		private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+		private readonly Dictionary<string, string> responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		private Task sending;
 
 		private UnityWebRequest(string url, string method, byte[] body)
@@ -57,6 +59,12 @@ namespace UnityEngine.Networking
 		public static UnityWebRequest Head(string uri)
 		{
 			return new UnityWebRequest(uri, "HEAD", null);
+		}
+
+		public string GetResponseHeader(string name)
+		{
+			string value;
+			return responseHeaders.TryGetValue(name, out value) ? value : null;
 		}
 
 		public void SetRequestHeader(string name, string value)
@@ -95,6 +103,10 @@ namespace UnityEngine.Networking
 				using (var response = await client.SendAsync(message))
 				{
 					responseCode = (long)response.StatusCode;
+					foreach (var header in response.Headers.Concat(response.Content.Headers))
+					{
+						responseHeaders[header.Key] = string.Join(", ", header.Value);
+					}
 					var data = await response.Content.ReadAsByteArrayAsync();
 					downloadedBytes = (ulong)data.Length;
 					if (downloadHandler != null)

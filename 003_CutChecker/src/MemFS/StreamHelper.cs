@@ -77,11 +77,16 @@ namespace MemFS
 			uint maxBuffer = (uint)_maxBufferSize;
 			long readLength = 0;
 
-			// Lengths up to the buffer size take a single Read, which may return fewer bytes than
-			// asked; no further reads are made for the rest.
+			// Lengths up to the buffer size are read into the buffer. Read may return fewer bytes than
+			// asked, so it is called again until the length is read or the stream ends.
 			if ( dataLength <= maxBuffer ) {
 				int dLen = (int)dataLength;
-				readLength = readStream.Read ( _buffer, 0, dLen );
+				int partRead;
+				do {
+					partRead = readStream.Read ( _buffer, (int)readLength, dLen - (int)readLength );
+					readLength += partRead;
+				}
+				while ( partRead > 0 && readLength < dLen );
 				writeStream.Write ( _buffer, 0, (int)readLength );
 			} else {
 				ulong leftBytes = dataLength;
