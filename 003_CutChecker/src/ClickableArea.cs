@@ -11,12 +11,12 @@ public class ClickableArea : MonoBehaviour
     {
         // Registers on the first EventTrigger entry so that any event there marks the cursor as
         // being outside the panel.
-        UnityAction<BaseEventData> entryConsoleAction = new UnityAction<BaseEventData>(delegate
+        UnityAction<BaseEventData> entryAction = new UnityAction<BaseEventData>(delegate
         {
             InterfaceManager.Instance.SetCursorInPanel(false);
         });
 
         // This requires an EventTrigger component with at least one entry configured.
-        GetComponent<EventTrigger>().triggers[0].callback.AddListener(entryConsoleAction);
+        GetComponent<EventTrigger>().triggers[0].callback.AddListener(entryAction);
   }
 }

@@ -85,9 +85,9 @@ public class CustomDropDown : MonoBehaviour {
         image.color = _trigger ? active : passive;
     }
 
-    private void DropdownValueChoise(string _indexItem)
+    private void DropdownValueChoise(string _itemName)
     {
-        switch (_indexItem)
+        switch (_itemName)
         {
             case "Support":
                 ShowURL(supportUrl);

@@ -10,7 +10,7 @@ public class InstrumentView : MonoBehaviour
     private float distance;
     private float ratio;
 
-    private readonly Quaternion StartVector3 = Quaternion.Euler(313f, 186f, 135f);
+    private readonly Quaternion StartRotation = Quaternion.Euler(313f, 186f, 135f);
 
     public int NumberInGroup = -1;
 
@@ -71,7 +71,7 @@ public class InstrumentView : MonoBehaviour
     {
         // Limits must exist before SetValue, since Lerp reads minDistance and maxDistance.
         CalcDistanceParameters();
-        transform.localRotation = StartVector3;
+        transform.localRotation = StartRotation;
         SetValue(0.5f);
     }
 

@@ -45,9 +45,9 @@ public class LoadBarManager : MonoBehaviour
     {
         gameObject.SetActive(_trigger);
     }
-    public void LoadingThisPackage(string _pakageId)
+    public void LoadingThisPackage(string _labelText)
     {
-        labelForLoading.text = _pakageId;
+        labelForLoading.text = _labelText;
     }
     #endregion
 }

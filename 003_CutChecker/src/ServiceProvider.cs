@@ -28,12 +28,12 @@ internal class ServiceProvider : IDisposable
     public ServiceProvider(IHttpWebRequestProxy webRequestProxy)
     {
         var host = string.Empty;
-        string Port = null;
+        string port = null;
 
         if (!AuthorizationManager.Instance.IsHttpsUsing)
         {
             host = "university-dev.example";
-            Port = "44386";
+            port = "44386";
         }
         else
         {
@@ -43,7 +43,7 @@ internal class ServiceProvider : IDisposable
         var settings = new ConnectionSettings()
         {
             Host = host,
-            Port = Port,
+            Port = port,
             UrlPath = "/app-portal/api/",
             ProductId = "YOUR_PRODUCT_ID",
             Version = "0.9.0",

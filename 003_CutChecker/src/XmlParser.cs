@@ -15,13 +15,13 @@ public class XmlParser
         foreach(XElement el in xDoc.Root.Elements())
         {
 
-            string instrumentName = el.Attribute("id").Value;
+            string instrumentId = el.Attribute("id").Value;
 			// The id is the display name when there is no "name" attribute.
-			string instumentInfo = instrumentName;
+			string instrumentName = instrumentId;
 
 			if( el.Attribute( "name" ) != null )
 			{
-				instumentInfo = el.Attribute("name").Value;
+				instrumentName = el.Attribute("name").Value;
 			}
 			XElement ru_info = el.Element("ruInfo");
 			string rusInfoValue = string.Empty;
@@ -48,7 +48,7 @@ public class XmlParser
 				positionZ = float.Parse ( el.Attribute( "z" ).Value, CultureInfo.InvariantCulture  );
 			}
 			
-			var instrument = new Instrument(instrumentName, new MutliLangText().AddString(LanguageType.Russian, instumentInfo), new MutliLangText().AddString(LanguageType.Russian, rusInfoValue),
+			var instrument = new Instrument(instrumentId, new MutliLangText().AddString(LanguageType.Russian, instrumentName), new MutliLangText().AddString(LanguageType.Russian, rusInfoValue),
 				positionX, positionY, positionZ);
 			// Instruments are added to this parse's list and to DataManager.ListInstruments.
 			Instruments.Add(instrument);
