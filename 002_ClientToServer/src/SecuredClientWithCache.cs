@@ -62,7 +62,6 @@ namespace ClientToServer
             }
             _packageKey = package.key;
 
-            var folderName = Path.GetDirectoryName(packageId);
             _encryptFilePath = encryptFilePath;
 
             bool doDownload;
@@ -165,10 +164,8 @@ namespace ClientToServer
             }
             else
             {
-                const ResponseStatus errorCode = ResponseStatus.HttpFail;
-                Stream stream = null;
                 _packageKey = null;
-                LoadPackageRequestCompleted(errorCode, stream);
+                LoadPackageRequestCompleted(ResponseStatus.HttpFail, null);
             }
         }
 
@@ -183,10 +180,9 @@ namespace ClientToServer
             // The decrypted stream wraps the open file. The pair is kept so ReleaseRequest can
             // close the file once the caller is done.
             _seizedStreams.Add(decryptStream, fileStream);
-            const ResponseStatus errorCode = ResponseStatus.Success;
             // The key is cleared before the event is raised, so a handler may start the next load.
             _packageKey = null;
-            LoadPackageRequestCompleted(errorCode, decryptStream);
+            LoadPackageRequestCompleted(ResponseStatus.Success, decryptStream);
         }
 
         private bool IsInsideCacheFolder(string filePath)

@@ -79,13 +79,13 @@ public class InstrumentView : MonoBehaviour
     private void CalcDistanceParameters()
     {
         float cameraAngle = ViewManager.Instance.MainCamera.fieldOfView;
-        float viewRatio = (float)Screen.width / (float)Screen.height;
+        float viewRatio = (float)Screen.width / Screen.height;
 
         // The vertical scene inverts the aspect, so cameraAngleX is derived from height over
         // width.
         if (SceneManager.GetActiveScene().name == "android_vert")
         {
-            viewRatio = (float)Screen.height / (float)Screen.width;
+            viewRatio = (float)Screen.height / Screen.width;
         }
 
 

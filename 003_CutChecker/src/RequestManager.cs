@@ -12,7 +12,6 @@ public class RequestManager : MonoBehaviour
     private const string jsonContentType = "application/json;charset=UTF-8";
 
     private string serviceUri;
-    private string fileUri;
     private byte[] requestParameters;
 
     private HttpWebRequestProxy httpWebRequestProxy;
@@ -85,7 +84,6 @@ public class RequestManager : MonoBehaviour
 
     public void Download(string uri, RequestHandler requestHandler)
     {
-        fileUri = uri;
         StartCoroutine(DownloadAsync(uri, requestHandler));
     }
 
@@ -103,10 +101,8 @@ public class RequestManager : MonoBehaviour
             }
         }
 
-        float currentLength = 0;
         float progress = 0f;
 
-        int count = 0;
         var request = UnityWebRequest.Get(fileUri);
         request.method = getMethod;
         request.downloadHandler = new DownloadHandlerBuffer();
@@ -117,7 +113,6 @@ public class RequestManager : MonoBehaviour
             progress = (float)request.downloadedBytes / length;
 
             LoadBarManager.Instance.SetProgress(progress);
-            count++;
 
             yield return new WaitForEndOfFrame();
         }

@@ -38,7 +38,7 @@ public class UIDynamicCreator : MonoBehaviour
     {
         // Creates an instrument list panel from the prefab. Each call also makes it the current
         // panel that CreateButton fills.
-        GameObject instrPanel = Instantiate(prefubPanel) as GameObject;
+        GameObject instrPanel = Instantiate(prefubPanel);
 
         // The name gets a "_content" suffix so InterfaceManager can match the panel to its
         // category button by name; for example "Drills" becomes "Drills_content".
@@ -58,8 +58,8 @@ public class UIDynamicCreator : MonoBehaviour
     {
         // Every tool gets two buttons, one in the picture list and one in the plain list, so the
         // photo toggle only swaps which list is shown.
-        GameObject buttonWithImage = Instantiate(withImagePrefub) as GameObject;
-        GameObject buttonWithoutImage = Instantiate(withoutImagePrefub) as GameObject;
+        GameObject buttonWithImage = Instantiate(withImagePrefub);
+        GameObject buttonWithoutImage = Instantiate(withoutImagePrefub);
 
         buttonWithImage.name = instrumentName;
         buttonWithoutImage.name = instrumentName;
