@@ -92,8 +92,7 @@ public class InstrumentView : MonoBehaviour
         // Vertical field of view divided by aspect; for example, 60 at 16:9 gives about 33.75.
         float cameraAngleX = cameraAngle / viewRatio;
         float dimension = DataManager.ViewToModel[this].MaxDimension;
-        // 0.0174532924 is pi/180, converting degrees to radians.
-        float angleInRadians = 0.0174532924f * cameraAngle;
+        float angleInRadians = Mathf.Deg2Rad * cameraAngle;
 
         float distance1 = dimension / (2f * Mathf.Tan(angleInRadians));
         float distance2 = dimension / 2f;
@@ -104,9 +103,9 @@ public class InstrumentView : MonoBehaviour
 
         // Dividing by 2.5 instead of 2 narrows the angle, so maxDistance is larger than the fitted
         // distance below.
-        maxDistance = dimension / (2 * Mathf.Tan(0.0174532924f * cameraAngleX / 2.5f));
+        maxDistance = dimension / (2 * Mathf.Tan(Mathf.Deg2Rad * cameraAngleX / 2.5f));
         // SetDefaultRotation overwrites this through SetValue(0.5f) right after.
-        distance = dimension / (2 * Mathf.Tan(0.0174532924f * cameraAngleX / 2));
+        distance = dimension / (2 * Mathf.Tan(Mathf.Deg2Rad * cameraAngleX / 2));
     }
 
 
