@@ -95,7 +95,7 @@ public class RequestManager : MonoBehaviour
         {
             yield return uwr.SendWebRequest();
             long headLength;
-            if (uwr.responseCode == 200 && long.TryParse(uwr.GetResponseHeader("Content-Length"), out headLength) && headLength > 0)
+            if ((ResponseStatusCode)uwr.responseCode == ResponseStatusCode.Ok && long.TryParse(uwr.GetResponseHeader("Content-Length"), out headLength) && headLength > 0)
             {
                 length = headLength;
             }
